@@ -1,0 +1,21 @@
+using UnityEngine;
+using cytaFen.Misc.QR;
+
+
+public class QRSendData : MonoBehaviour
+{
+
+    public EnterCode enterCodeObject;
+
+    public void SendQRCode()
+    {
+        string theString = gameObject.GetComponent<QRReader>().LastResult;
+        if(theString.Length == 8)
+        {
+            enterCodeObject.code = theString;
+            enterCodeObject.SendTheCode();
+        }
+    }
+
+   
+}
