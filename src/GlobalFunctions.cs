@@ -46,6 +46,11 @@ public static class GlobalFunctions
         serverIPAddress = ip;
     }
 
+    public static void SetServerPingIP(string ip)
+    {
+        serverPingIP = ip;
+    }
+
     public static string GetServerPingIP()
     {
         return serverPingIP;

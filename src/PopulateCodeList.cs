@@ -61,6 +61,7 @@ public class PopulateCodeList : MonoBehaviour
     {
         // The code is set before the send, and the panel is closed after.
         startManager.GetComponent<EnterCode>().code = codeString;
+        startManager.GetComponent<EnterCode>().startPanel.transform.Find("InputField").gameObject.GetComponent<InputField>().text = codeString;
         startManager.GetComponent<EnterCode>().SendTheCode();
 
         FlipActive();

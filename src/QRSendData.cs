@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using cytaFen.Misc.QR;
 
 
@@ -13,6 +14,7 @@ public class QRSendData : MonoBehaviour
         if(theString.Length == 8)
         {
             enterCodeObject.code = theString;
+            enterCodeObject.startPanel.transform.Find("InputField").gameObject.GetComponent<InputField>().text = theString;
             enterCodeObject.SendTheCode();
         }
     }
