@@ -81,15 +81,15 @@ public abstract class Harness : IDisposable
         for (int i = 0; i < count; i++)
         {
             Engine.Frame(1f / 30);
-            Thread.Sleep(2);
+            Thread.Sleep(15);
         }
     }
 
-    protected static void Until(Func<bool> done, Action eachFrame = null)
+    protected void Until(Func<bool> done, Action eachFrame = null)
     {
         for (int frame = 0; !done(); frame++)
         {
-            Assert.True(frame < 1500, "timed out");
+            Assert.True(frame < 1500, "timed out; the app printed:\n" + output);
             Frames(1);
             eachFrame?.Invoke();
         }
@@ -114,7 +114,7 @@ public abstract class Harness : IDisposable
         Player.Run("click Send");
     }
 
-    protected static void LoadSample()
+    protected void LoadSample()
     {
         Open("StartScene");
         Send("sample01");
