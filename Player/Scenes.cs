@@ -46,13 +46,12 @@ public static class Scenes
         upDown.onUp.AddListener(back.BackButtonOnUp);
     }
 
-    static OrientationPositionChange Orientation(RectTransform canvas, RectTransform camDisplay, params OrientationPositionChange.OrientationAlterationInstance[] layouts)
+    static void Orientation(RectTransform canvas, RectTransform camDisplay, params OrientationPositionChange.OrientationAlterationInstance[] layouts)
     {
         OrientationPositionChange orientation = canvas.gameObject.AddComponent<OrientationPositionChange>();
         orientation.canvas = canvas;
         orientation.camDisplay = camDisplay;
         orientation.objInstances = layouts;
-        return orientation;
     }
 
     static void StartScene()
