@@ -106,11 +106,14 @@ public static class Player
         button.GetComponent<Button>()?.onClick.Invoke();
     }
 
-    public static IEnumerable<GameObject> Tree(GameObject g) => new[] { g }.Concat(g.transform.Cast<Transform>().SelectMany(t => Tree(t.gameObject)));
+    static IEnumerable<GameObject> Tree(GameObject g) => new[] { g }.Concat(g.transform.Cast<Transform>().SelectMany(t => Tree(t.gameObject)));
 
-    public static GameObject Find(string name) => SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(Tree).First(g => (g.name == name || g.GetComponent<Text>()?.text == name) && g.activeInHierarchy);
+    // Every object of the loaded scene, parents before their children.
+    public static IEnumerable<GameObject> Objects() => SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(Tree);
 
-    static TrackableBehaviour Trackable() => SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(Tree).Select(g => g.GetComponent<TrackableBehaviour>()).First(t => t != null);
+    public static GameObject Find(string name) => Objects().First(g => (g.name == name || g.GetComponent<Text>()?.text == name) && g.activeInHierarchy);
+
+    static TrackableBehaviour Trackable() => Objects().Select(g => g.GetComponent<TrackableBehaviour>()).First(t => t != null);
 
     static void Show(GameObject g, string indent)
     {

@@ -104,7 +104,7 @@ public abstract class Harness : IDisposable
 
     protected static string SceneName => SceneManager.GetActiveScene().name;
 
-    protected static GameObject Find(string name) => SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(Player.Tree).First(g => g.name == name);
+    protected static GameObject Find(string name) => Player.Objects().First(g => g.name == name);
 
     protected static string TextOf(string name) => Find(name).GetComponent<Text>().text;
 
