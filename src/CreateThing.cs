@@ -20,6 +20,7 @@ public class CreateThing : MonoBehaviour
         {
             MakeQuad("Image", thing, DownloadHandlerTexture.GetContent(request));
         }
+        request.Dispose();
         ItemDone();
     }
 
@@ -52,6 +53,7 @@ public class CreateThing : MonoBehaviour
             audioObject.AddComponent<AudioSource>().clip = DownloadHandlerAudioClip.GetContent(request);
             audioObject.SetActive(true);
         }
+        request.Dispose();
         ItemDone();
     }
 
@@ -74,6 +76,7 @@ public class CreateThing : MonoBehaviour
             }
             box.AddComponent<ApplyTexturesToFakeCube>().ApplyTexture(DownloadHandlerTexture.GetContent(request));
         }
+        request.Dispose();
         ItemDone();
     }
 
@@ -103,10 +106,12 @@ public class CreateThing : MonoBehaviour
 
             if (!Downloaded(request))
             {
+                request.Dispose();
                 ItemDone();
                 yield break;
             }
             album.textures[i] = DownloadHandlerTexture.GetContent(request);
+            request.Dispose();
         }
         ItemDone();
 

@@ -104,6 +104,7 @@ public class EnterCode : MonoBehaviour
                         jsonUrl = Regex.Replace(code.ToLower(), @"[^a-zA-Z0-9_.]+", string.Empty, RegexOptions.Compiled);
                         jsonUrl = GlobalFunctions.ServerAddress() + "/v1/mproject?projectid=" + jsonUrl;
                         Debug.Log("Now Send: " + jsonUrl);
+                        request.Dispose();
                         request = UnityWebRequest.Get(jsonUrl);
                         yield return request.Send();
 
@@ -120,13 +121,30 @@ public class EnterCode : MonoBehaviour
                         }
                     }
 
+                    if (!failure && request.isHttpError)
+                    {
+                        failure = true;
+                        codeEntered = false;
+                        Debug.LogError("Error: " + request.error);
+                        ProduceError("Broken File");
+                    }
+
                     if (!failure)
                     {
                         if (request.downloadHandler.text != "[]")
                         {
                             codeEntered = false;
                             Debug.Log("Process Text: " + request.downloadHandler.text);
-                            if(!Processjson(request.downloadHandler.text))
+                            bool processed = false;
+                            try
+                            {
+                                processed = Processjson(request.downloadHandler.text);
+                            }
+                            catch (Exception e)
+                            {
+                                Debug.Log("JSON Error: " + e.Message);
+                            }
+                            if(!processed)
                             {
                                 Debug.Log("JSON Processing Failed");
                                 codeEntered = false;
@@ -145,6 +163,7 @@ public class EnterCode : MonoBehaviour
                             ProduceError("Empty Project");
                         }
                     }
+                    request.Dispose();
                 }
             }
             else
@@ -349,7 +368,7 @@ public class EnterCode : MonoBehaviour
             for (int count = 0; count < splitList.Length; count++)
             {
                 int sIndex = splitList[count].IndexOf('/');
-                if (code != splitList[count].Remove(sIndex, splitList[count].Length - sIndex))
+                if (sIndex < 0 || code != splitList[count].Remove(sIndex, splitList[count].Length - sIndex))
                 {
                     if (putString != string.Empty)
                     {

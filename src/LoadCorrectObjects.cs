@@ -13,6 +13,7 @@ public class LoadCorrectObjects : MonoBehaviour
         else
         {
             DestroyObjects();
+            CreateObject(targetName);
         }
         previousTarget = targetName;
     }

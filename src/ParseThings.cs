@@ -23,7 +23,7 @@ public class ParseThings : MonoBehaviour
     }
 
     /// <summary>
-    /// processingJsonUrl acts as a one-at-a-time gate; only the network-error path here clears it,
+    /// processingJsonUrl acts as a one-at-a-time gate; only the error path here clears it,
     /// so whatever consumes a processed item must reset it or the next fetch never starts.
     /// </summary>
     IEnumerator LoadJson()
@@ -56,9 +56,9 @@ public class ParseThings : MonoBehaviour
 
             yield return request.Send();
 
-            // On a network error the gate is released and the item is skipped, so the loop moves
-            // on to the rest.
-            if (request.isNetworkError)
+            // On a network or HTTP error the gate is released and the item is skipped, so the loop
+            // moves on to the rest.
+            if (request.isNetworkError || request.isHttpError)
             {
                 processingJsonUrl = false;
                 Debug.LogError("ERROR: " + request.error);
@@ -67,6 +67,7 @@ public class ParseThings : MonoBehaviour
             {
                 Processjson(request.downloadHandler.text);
             }
+            request.Dispose();
         }
 
         LoadingPanel.SetActive(false);
@@ -172,9 +173,8 @@ public class ParseThings : MonoBehaviour
     {
         Debug.Log("Creating JSON Array *************************************************");
         string preAddress = GlobalFunctions.ServerAddress() + GlobalFunctions.getThingsEndpoint;
-        // This is the project's own array, not a copy, so the ids are rewritten in place and a
-        // second call on the same project would strip two more characters.
-        string[] serverArray = GlobalFunctions.currentProject._things;
+        // A copy of the project's array, so a second call on the same project strips the same ids.
+        string[] serverArray = (string[])GlobalFunctions.currentProject._things.Clone();
         Debug.Log("Split into pieces");
         for (int i = 0; i < serverArray.Length; i++)
         {

@@ -30,7 +30,7 @@ public class PopulateCodeList : MonoBehaviour
         if (PlayerPrefs.HasKey("CodeList"))
         { 
             // The stored format is "code/name" pairs separated by commas; an entry without a "/"
-            // makes pair[1] throw.
+            // gets an empty name.
             string[] codeList = PlayerPrefs.GetString("CodeList").Split(',');
 
             // An empty stored string splits into a single empty entry, which counts as no saved
@@ -44,7 +44,7 @@ public class PopulateCodeList : MonoBehaviour
 
                     GameObject codeListItem = Instantiate(Resources.Load("CodeListItemPrefab") as GameObject);
                     codeListItem.transform.Find("Code").gameObject.GetComponent<Text>().text = pair[0];
-                    codeListItem.transform.Find("Name").gameObject.GetComponent<Text>().text = pair[1];
+                    codeListItem.transform.Find("Name").gameObject.GetComponent<Text>().text = pair.Length > 1 ? pair[1] : string.Empty;
                     codeListItem.transform.SetParent(this.transform);
                     // Rows go down 100 units each from -60: -60, -160, -260, and so on.
                     codeListItem.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -60 + (-100 * i));

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A read-only record of one project; _things holds raw item ids that ParseThings trims in place.
+/// A read-only record of one project; _things holds raw item ids that ParseThings trims into addresses.
 /// </summary>
 public class ProjectObject
 {

@@ -42,6 +42,7 @@ public class VideoPlayerFunction : MonoBehaviour
         videoPlayer.source = VideoSource.Url;
         videoPlayer.url = path;
 
+        videoPlayer.prepareCompleted -= Prepared;
         videoPlayer.prepareCompleted += Prepared;
 
         videoPlayer.Prepare();
@@ -75,6 +76,7 @@ public class VideoPlayerFunction : MonoBehaviour
             }
 
             Debug.Log("Done Playing Video");
+            yield return null;
         }
     }
 }

@@ -116,9 +116,9 @@ public class ComponentJobTests : Harness
         objects.ToggleOnOffObjects(false);
         objects.SpawnCorrectObject("");
         Assert.True(child.activeSelf);
-        objects.SpawnCorrectObject("other");
+        objects.SpawnCorrectObject("CodeListItemPrefab");
         Frames(1);
-        Assert.Empty(parent.transform.Cast<Transform>());
+        Assert.NotNull(parent.transform.Cast<Transform>().Single().Find("Code"));
 
         GameObject cube = Make("Cube");
         Make("Face", cube.transform).AddComponent<MeshRenderer>();

@@ -25,7 +25,7 @@ public class PlayerJobTests : Harness
     [Fact]
     public void BadCodesAndUnreachableServerShowTheirErrors()
     {
-        PlayerPrefs.SetString("CodeList", "nothere1/Gone,sample01/Sample Project");
+        PlayerPrefs.SetString("CodeList", "nothere1/Gone,sample01/Sample, Project");
         Open("StartScene");
         string ErrorFor(string code)
         {
@@ -40,7 +40,11 @@ public class PlayerJobTests : Harness
         Assert.Equal("Code is too Short", ErrorFor("sample0"));
         Assert.Equal("Code is too Long", ErrorFor("sample012"));
         Assert.Equal("Empty Project", ErrorFor("nothere1"));
-        Assert.Equal("sample01/Sample Project", PlayerPrefs.GetString("CodeList"));
+        Assert.Equal("sample01/Sample, Project", PlayerPrefs.GetString("CodeList"));
+        GlobalFunctions.SetServerIP(Host + "/none");
+        Assert.Equal("Broken File", ErrorFor("sample01"));
+        GlobalFunctions.SetServerIP(Host + "/media/image.png?");
+        Assert.Equal("Empty Project", ErrorFor("sample01"));
         GlobalFunctions.SetServerPingIP("no-answer");
         Assert.Equal("Can't Connect to Server", ErrorFor("sample01"));
         GlobalFunctions.SetServerPingIP("127.0.0.1");
@@ -65,14 +69,14 @@ public class PlayerJobTests : Harness
     [Fact]
     public void TappedRecentCodeIsTheOneSent()
     {
-        PlayerPrefs.SetString("CodeList", "nothere1/Newer,sample01/Sample Project");
+        PlayerPrefs.SetString("CodeList", "nothere1/Newer, Older,sample01/Sample Project");
         PlayerPrefs.SetString("SavedCode", "nothere1");
         Open("StartScene");
         Player.Run("click Recent");
         Frames(1);
         Transform rows = Find("Content").transform;
-        Assert.Equal(new[] { "nothere1", "sample01" }, rows.Cast<Transform>().Select(r => r.Find("Code").GetComponent<Text>().text));
-        Assert.Equal(new Vector2(0, -160), rows.Cast<Transform>().Last().GetComponent<RectTransform>().anchoredPosition);
+        Assert.Equal(new[] { "nothere1", " Older", "sample01" }, rows.Cast<Transform>().Select(r => r.Find("Code").GetComponent<Text>().text));
+        Assert.Equal(new Vector2(0, -260), rows.Cast<Transform>().Last().GetComponent<RectTransform>().anchoredPosition);
 
         Player.Run("click sample01");
         Assert.False(Find("Canvas").transform.Find("RecentPanel").gameObject.activeSelf);
@@ -146,6 +150,17 @@ public class PlayerJobTests : Harness
         Assert.Same(content.Find("Video").GetComponent<UnityEngine.Video.VideoPlayer>().texture, screen.texture);
         Assert.Contains("Video playing: http://" + Host + "/media/video.mp4", output.ToString());
         Assert.Contains("Sound playing: sound", output.ToString());
+        Player.Run("lost");
+        Player.Run("marker marker01");
+        Frames(3);
+        Assert.Equal(3, output.ToString().Split("Done Preparing Video").Length);
+
+        GlobalFunctions.currentProject._things[0] = "\"missing1\"";
+        loading.SetActive(true);
+        Find("Loader").SetActive(false);
+        Find("Loader").SetActive(true);
+        Until(() => !loading.activeSelf);
+        Assert.Equal(3, output.ToString().Split("Loading New: http://" + Host + "/v1/mthing?thingid=item0006").Length);
     }
 
     [Fact]

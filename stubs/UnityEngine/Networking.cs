@@ -3,7 +3,7 @@ using StbImageSharp;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         public string url;
@@ -15,6 +15,8 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri) => new UnityWebRequest { url = uri };
 
         public AsyncOperation Send() => new AsyncOperation { task = Fetch() };
+
+        public void Dispose() => downloadHandler = null;
 
         async Task Fetch()
         {
