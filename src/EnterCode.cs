@@ -76,13 +76,13 @@ public class EnterCode : MonoBehaviour
             {
                 string jsonUrl = Regex.Replace(code.ToLower(), @"[^a-zA-Z0-9_.]+", string.Empty, RegexOptions.Compiled);
 
-                if (jsonUrl.Length < 8)
+                if (jsonUrl.Length < GlobalFunctions.codeLength)
                 {
                     codeEntered = false;
                     ProduceError("Code is too Short");
                 }
 
-                else if (jsonUrl.Length > 8)
+                else if (jsonUrl.Length > GlobalFunctions.codeLength)
                 {
                     codeEntered = false;
                     ProduceError("Code is too Long");
@@ -90,7 +90,7 @@ public class EnterCode : MonoBehaviour
                 else
                 {
                     //Do Send
-                    jsonUrl = GlobalFunctions.ServerAddress() + "/v1/mproject?projectid=" + jsonUrl;
+                    jsonUrl = GlobalFunctions.ServerAddress() + GlobalFunctions.getProjectsEndpoint + jsonUrl;
                     Debug.Log("Send: " + jsonUrl);
                     UnityWebRequest request = UnityWebRequest.Get(jsonUrl);
                     yield return request.Send();
@@ -102,7 +102,7 @@ public class EnterCode : MonoBehaviour
                         failure = true;
                         GlobalFunctions.protocolPrefix = "http://";
                         jsonUrl = Regex.Replace(code.ToLower(), @"[^a-zA-Z0-9_.]+", string.Empty, RegexOptions.Compiled);
-                        jsonUrl = GlobalFunctions.ServerAddress() + "/v1/mproject?projectid=" + jsonUrl;
+                        jsonUrl = GlobalFunctions.ServerAddress() + GlobalFunctions.getProjectsEndpoint + jsonUrl;
                         Debug.Log("Now Send: " + jsonUrl);
                         request.Dispose();
                         request = UnityWebRequest.Get(jsonUrl);

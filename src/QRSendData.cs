@@ -11,7 +11,7 @@ public class QRSendData : MonoBehaviour
     public void SendQRCode()
     {
         string theString = gameObject.GetComponent<QRReader>().LastResult;
-        if(theString.Length == 8)
+        if(theString.Length == GlobalFunctions.codeLength)
         {
             enterCodeObject.code = theString;
             enterCodeObject.startPanel.transform.Find("InputField").gameObject.GetComponent<InputField>().text = theString;
