@@ -257,7 +257,7 @@ public class EnterCode : MonoBehaviour
         {
             if(data.IsObject)
             {
-                System.Collections.IDictionary dataObj = data as System.Collections.IDictionary;
+                System.Collections.IDictionary dataObj = data;
                 if (dataObj != null)
                 {
                     if (dataObj.Contains(key))

@@ -41,7 +41,7 @@ public class ParseThings : MonoBehaviour
 
             // Shows progress before each request, so the last value shown is below 100; with 4
             // items it reads 0%, 25%, 50%, 75%.
-            loadingDisplay.text = (int)(((float)i / (float)jsonUrlArray.Length) * 100) +"%";
+            loadingDisplay.text = (int)(((float)i / jsonUrlArray.Length) * 100) +"%";
 
             while (processingJsonUrl)
             {
